@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace Silverbolt
+{
+    public partial class GUI : Form
+    {
+        /// <summary>
+        /// Static, so every GUI instance shares the same classes, recorder and classifier.
+        /// </summary>
+        static List<GestureClass> gestureClasses = new List<GestureClass>();
+        static GestureRecorder gestureRecorder = new GestureRecorder();
+        static GestureClassifier gestureClassifier = null;
+
+        public GUI()
+        {
+            InitializeComponent();
+        }
+
+        private void gestureClassList_SelectedIndexChanged(object sender, EventArgs e)
+        {
+           
+        }
+
+        private void addGestureClass_Click(object sender, EventArgs e)
+        {
+            GestureClass newGestureClass = new GestureClass(newGestureClassName.Text);
+            // Equals compares names, so Contains rejects a second class with a name already in the
+            // list; empty names are also ignored.
+            if (!newGestureClassName.Text.Equals("") && !gestureClasses.Contains(newGestureClass))
+            {
+                gestureClasses.Add(newGestureClass);
+                gestureClassList.Items.Clear();
+                gestureClassList.Items.AddRange(gestureClasses.ToArray());
+                gestureClassList.Refresh();
+            }
+        }
+
+        private void textBox1_TextChanged(object sender, EventArgs e)
+        {
+
+        }
+
+        private void gestureClassList_DataSourceChanged(object sender, EventArgs e)
+        {
+           
+        }
+
+        private void addGestureExample_Click(object sender, EventArgs e)
+        {
+            gestureExampleList.Items.Clear();
+            // Blocks until a full gesture has been recorded. SelectedIndex is -1 when no class is
+            // selected, and this indexing then throws.
+            gestureClasses[gestureClassList.SelectedIndex].addTrainingExample(gestureRecorder.getGesture());
+            gestureExampleList.Items.AddRange(gestureClasses[gestureClassList.SelectedIndex].getTrainingExamples().ToArray());
+            MessageBox.Show(gestureClasses[gestureClassList.SelectedIndex].name + " now has " + gestureClasses[gestureClassList.SelectedIndex].getTrainingExamples().Count + " training examples.");
+        }
+
+        private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+
+        }
+
+        private void gestureExampleList_SelectedIndexChanged(object sender, EventArgs e)
+        {
+
+        }
+
+        private void recogniseInputGesture_Click(object sender, EventArgs e)
+        {
+            if (gestureClasses.Count > 0)
+            {
+                // The classifier is rebuilt on each recognition, so weights reflect all training
+                // examples recorded so far.
+                gestureClassifier = new GestureClassifier(gestureClasses);
+                GestureClass recognisedClass = gestureClassifier.classifyGesture(gestureRecorder.getGesture());
+                string gestureName = recognisedClass != null ? recognisedClass.name : null;
+                if (gestureName != null)
+                {
+                    recognisedGesture.Text = gestureName;
+                }
+                else
+                {
+                    recognisedGesture.Text = "Unclassifiable";
+                }
+            }
+            else
+                recognisedGesture.Text = "Please train the gesture recogniser before attempting to recognise a gesture.";
+
+          
+        }
+
+       
+
+    }
+}
