@@ -52,6 +52,7 @@ namespace Silverbolt
             this.removeGestureClass.TabIndex = 2;
             this.removeGestureClass.Text = "Remove";
             this.removeGestureClass.UseVisualStyleBackColor = true;
+            this.removeGestureClass.Click += new System.EventHandler(this.removeGestureClass_Click);
             // 
             // removeGestureExample
             // 
@@ -61,6 +62,7 @@ namespace Silverbolt
             this.removeGestureExample.TabIndex = 3;
             this.removeGestureExample.Text = "Remove";
             this.removeGestureExample.UseVisualStyleBackColor = true;
+            this.removeGestureExample.Click += new System.EventHandler(this.removeGestureExample_Click);
             // 
             // addGestureClass
             // 

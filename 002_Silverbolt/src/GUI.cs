@@ -12,15 +12,40 @@ namespace Silverbolt
         static List<GestureClass> gestureClasses = new List<GestureClass>();
         static GestureRecorder gestureRecorder = new GestureRecorder();
         static GestureClassifier gestureClassifier = null;
+        private Silbervolt silbervolt;
 
         public GUI()
         {
             InitializeComponent();
+            silbervolt = new Silbervolt(this);
+            silbervolt.setGestureClasses(gestureClasses);
         }
 
         private void gestureClassList_SelectedIndexChanged(object sender, EventArgs e)
         {
-           
+            gestureExampleList.Items.Clear();
+            if (gestureClassList.SelectedIndex >= 0)
+                gestureExampleList.Items.AddRange(gestureClasses[gestureClassList.SelectedIndex].getTrainingExamples().ToArray());
+        }
+
+        private void removeGestureClass_Click(object sender, EventArgs e)
+        {
+            if (gestureClassList.SelectedItem != null)
+            {
+                silbervolt.removeGestureClass((GestureClass)gestureClassList.SelectedItem);
+                gestureClassList.Items.Clear();
+                gestureClassList.Items.AddRange(gestureClasses.ToArray());
+                gestureExampleList.Items.Clear();
+            }
+        }
+
+        private void removeGestureExample_Click(object sender, EventArgs e)
+        {
+            if (gestureClassList.SelectedIndex >= 0 && gestureExampleList.SelectedItem != null)
+            {
+                gestureClasses[gestureClassList.SelectedIndex].removeTrainingExample((Gesture)gestureExampleList.SelectedItem);
+                gestureClassList_SelectedIndexChanged(sender, e);
+            }
         }
 
         private void addGestureClass_Click(object sender, EventArgs e)
@@ -54,7 +79,7 @@ namespace Silverbolt
             // selected, and this indexing then throws.
             gestureClasses[gestureClassList.SelectedIndex].addTrainingExample(gestureRecorder.getGesture());
             gestureExampleList.Items.AddRange(gestureClasses[gestureClassList.SelectedIndex].getTrainingExamples().ToArray());
-            MessageBox.Show(gestureClasses[gestureClassList.SelectedIndex].name + " now has " + gestureClasses[gestureClassList.SelectedIndex].getTrainingExamples().Count + " training examples.");
+            MessageBox.Show(gestureClasses[gestureClassList.SelectedIndex].getName() + " now has " + gestureClasses[gestureClassList.SelectedIndex].getTrainingExamples().Count + " training examples.");
         }
 
         private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)
@@ -73,9 +98,25 @@ namespace Silverbolt
             {
                 // The classifier is rebuilt on each recognition, so weights reflect all training
                 // examples recorded so far.
-                gestureClassifier = new GestureClassifier(gestureClasses);
-                GestureClass recognisedClass = gestureClassifier.classifyGesture(gestureRecorder.getGesture());
-                string gestureName = recognisedClass != null ? recognisedClass.name : null;
+                gestureClassifier = new RubineClassifier(gestureClasses);
+                silbervolt.recognise(gestureClassifier);
+            }
+            else
+                recognisedGesture.Text = "Please train the gesture recogniser before attempting to recognise a gesture.";
+
+          
+        }
+
+        public void setRecognitionMode(bool recognising)
+        {
+            recogniseInputGesture.Text = recognising ? "Stop Wiicognising" : "Wiicognise a Gesture";
+        }
+
+        // Called from Silbervolt's recognition thread.
+        public void updateClassifiedGesture(string gestureName)
+        {
+            BeginInvoke((MethodInvoker)delegate
+            {
                 if (gestureName != null)
                 {
                     recognisedGesture.Text = gestureName;
@@ -84,11 +125,7 @@ namespace Silverbolt
                 {
                     recognisedGesture.Text = "Unclassifiable";
                 }
-            }
-            else
-                recognisedGesture.Text = "Please train the gesture recogniser before attempting to recognise a gesture.";
-
-          
+            });
         }
 
        

@@ -32,6 +32,8 @@ namespace Silverbolt
             // The inverse is computed only here, so addGestureClass and later training do not
             // refresh it.
             inverseCommonCovarianceMatrix = calculateInverseCommonCovarianceMatrix();
+            foreach (GestureClass gestureClass in gestureClasses)
+                calculateWeights(gestureClass);
         }
 
         public void addGestureClass(GestureClass newGestureClass)
