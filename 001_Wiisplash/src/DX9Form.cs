@@ -64,6 +64,9 @@ namespace Wii_splash
             ClientSize = new Size(SCREEN_WIDTH, SCREEN_HEIGHT);
             Text = "Wii Paint";
             SetStyle(ControlStyles.Opaque | ControlStyles.AllPaintingInWmPaint, true);
+            // Invalidating whenever the message queue is idle redraws the scene continuously with
+            // no timer, and the color bar still gets its own paints.
+            Application.Idle += delegate { Invalidate(); };
 
             Cursor.Hide();
         }
@@ -301,9 +304,6 @@ namespace Wii_splash
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
         {
             Render();
-            // Invalidating inside OnPaint queues the next paint, so the scene is redrawn
-            // continuously with no timer.
-            this.Invalidate();
         }
 
         protected override void Dispose(bool disposing)
@@ -377,6 +377,7 @@ namespace Wii_splash
         public void disposeColorbar()
         {
             colorbar.Hide();
+            Focus();
         }
 
         /// <summary>

@@ -161,9 +161,8 @@ namespace Wii_splash
 
                         if (k >= 1)
                         {
-                            // Green and red are passed in swapped order, and the channels are
-                            // scaled by k, so they can go past 255.
-                            colorPoint.setColor((int)(m_green * k), (int)(m_red * k), (int)(m_blue * k), k);
+                            // The channels are scaled by k, so they can go past 255.
+                            colorPoint.setColor((int)(m_red * k), (int)(m_green * k), (int)(m_blue * k), k);
                             if ((int)(j + m_pos.x) >= 0 && (int)(i + m_pos.y) >= 0
                                 && (int)m_pos.z >= 0 && (int)(j + m_pos.x) < maxValueX
                                 && (int)(i + m_pos.y) < maxValueY && (int)m_pos.z < maxValueZ)
@@ -302,7 +301,7 @@ namespace Wii_splash
                     // Clamped to 1, so spike points keep unscaled colour and weight.
                     if (k < 1) k = 1;
 
-                    colorPoint.setColor((int)(m_green * k), (int)(m_red * k), (int)(m_blue * k), k);
+                    colorPoint.setColor((int)(m_red * k), (int)(m_green * k), (int)(m_blue * k), k);
 
                     if (p.X >= 0 && p.Y >= 0 && m_pos.z >= 0 && p.X < maxValueX && p.Y < maxValueY && m_pos.z < maxValueZ)
                     {
