@@ -94,34 +94,43 @@ namespace CustomUIControls
 
         public void setColorLeft()
         {
-            hue = (hue + 360 - HUE_STEP) % 360;
-            colorPanel.BackColor = SelectedColor;
+            stepHue(-HUE_STEP);
         }
 
         public void setColorRight()
         {
-            hue = (hue + HUE_STEP) % 360;
-            colorPanel.BackColor = SelectedColor;
+            stepHue(HUE_STEP);
         }
 
         public void setScrollSaturationLeft()
         {
-            scrollSaturation.Value = Math.Max(0, scrollSaturation.Value - SCROLL_STEP);
+            step(scrollSaturation, -SCROLL_STEP);
         }
 
         public void setScrollSaturationRight()
         {
-            scrollSaturation.Value = Math.Min(100, scrollSaturation.Value + SCROLL_STEP);
+            step(scrollSaturation, SCROLL_STEP);
         }
 
         public void setScrollBrightnessLeft()
         {
-            scrollBrightness.Value = Math.Max(0, scrollBrightness.Value - SCROLL_STEP);
+            step(scrollBrightness, -SCROLL_STEP);
         }
 
         public void setScrollBrightnessRight()
         {
-            scrollBrightness.Value = Math.Min(100, scrollBrightness.Value + SCROLL_STEP);
+            step(scrollBrightness, SCROLL_STEP);
+        }
+
+        private void stepHue(int change)
+        {
+            hue = (hue + 360 + change) % 360;
+            colorPanel.BackColor = SelectedColor;
+        }
+
+        private static void step(HScrollBar bar, int change)
+        {
+            bar.Value = Math.Max(bar.Minimum, Math.Min(bar.Maximum, bar.Value + change));
         }
     }
 }
