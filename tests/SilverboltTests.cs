@@ -77,9 +77,15 @@ public class SilverboltTests
     public void recorderTurnsTheReportsWhileBIsHeldIntoFeatures()
     {
         Remote.send("- 0 0 1", "B 4.9 0 1 100", "B 1 2 1 100", "B 3 -1 0.5 100", "- 0 0 1");
-        float[] features = new GestureRecorder().getGesture().getFeatures();
+        GestureRecorder recorder = new GestureRecorder();
+        float[] features = recorder.getGesture().getFeatures();
         Assert.InRange(features[0], 250, 1000);
         Assert.Equal(new[] { 3.9f, 3f, 0.5f, 30f }, features.Skip(1).Take(4).Select(f => (float)Math.Round(f, 3)));
+
+        // A press of B too short to be sampled is passed over; seldom the stand-in samples it.
+        Remote.send("B 0 0 1 0", "- 0 0 1", "B 1 0 1 50", "- 0 0 1");
+        if (recorder.getGesture().getFeatures()[0] < 20)
+            recorder.getGesture();
 
         float[] changes = gesture(new[] { new[] { 1f, 1, 5 }, new[] { 3f, 1, 4 }, new[] { 2f, 1, 3 }, new[] { 4f, 1, 2 } }).getFeatures();
         Assert.Equal(new[] { 2f, 0, 0 }, changes.Skip(5));
@@ -98,6 +104,8 @@ public class SilverboltTests
 
             ListBox classes = find<ListBox>(gui, "gestureClassList");
             ListBox examples = find<ListBox>(gui, "gestureExampleList");
+            Assert.Contains(new GestureClass("punch"), new HashSet<GestureClass>(classes.Items.Cast<GestureClass>()));
+            find<Button>(gui, "addGestureExample").PerformClick();
             classes.SelectedIndex = 0;
             Timer closeMessage = new Timer { Interval = 100 };
             closeMessage.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != gui).ToList().ForEach(f => f.Close());
@@ -148,8 +156,13 @@ public class SilverboltTests
 
             wiicognise.PerformClick();
             Assert.Equal("Wiicognise a Gesture", wiicognise.Text);
+            wiicognise.PerformClick();
+            Assert.Equal("Stop Wiicognising", wiicognise.Text);
             Remote.send(reports(false, 22));
             Remote.waitFor(() => shown.Text == "punch");
+            wiicognise.PerformClick();
+            Remote.send(reports(true, 23));
+            Remote.waitFor(() => shown.Text == "shake");
         }
     }
 
@@ -174,7 +187,14 @@ public class SilverboltTests
     public void rubineRetrainedClassesGetFreshWeights()
     {
         List<GestureClass> classes = shakeAndPunch();
-        Assert.Equal("shake", new RubineClassifier(classes).classifyGesture(gesture(motion(true, 30))).getName());
+        RubineClassifier rubine = new RubineClassifier(classes);
+        Assert.Equal("shake", rubine.classifyGesture(gesture(motion(true, 30))).getName());
+        classes.Add(train(new GestureClass("wave"), true, 20));
+        rubine.classifyGesture(gesture(motion(true, 30)));
+        float[] first = rubine.getCalculatedVcs();
+        rubine.classifyGesture(gesture(motion(true, 30)));
+        Assert.Equal(first, rubine.getCalculatedVcs());
+        classes.RemoveAt(2);
         foreach (GestureClass gestureClass in classes)
             foreach (Gesture example in gestureClass.getTrainingExamples().ToList())
                 gestureClass.removeTrainingExample(example);

@@ -105,6 +105,34 @@ public class WiisplashTests : IDisposable
         Assert.NotEqual(Color.Black.ToArgb(), pixels.Skip(230 * 640).Take(20 * 640).Where((p, i) => i % 640 > 320 && i % 640 < 400).Max());
     }
 
+    // Paint crossing the border of 50-pixel blocks (6, 4) and (6, 5), and a point in the bottom
+    // right corner of block (3, 2): the block above and the one below right take them as edges.
+    [Fact]
+    public void paintedBlocksHandTheirBordersToTheirNeighbours()
+    {
+        object renderAr = field(form, "renderAr");
+        renderAr.GetType().GetMethod("addPaintObject").Invoke(renderAr, new object[] { new Points() });
+        RenderArea[,] blocks = (RenderArea[,])field(renderAr, "renderBlocks");
+        Assert.True(((IDictionary<KVector, ColorPoint>)field(blocks[6, 4], "edges")).ContainsKey(new KVector(340, 250, 0)));
+        Assert.True(((IDictionary<KVector, ColorPoint>)field(blocks[4, 3], "edges")).ContainsKey(new KVector(199, 149, 0)));
+    }
+
+    class Points : PaintObject
+    {
+        public IDictionary<KVector, ColorPoint> GetColorPoints()
+        {
+            Dictionary<KVector, ColorPoint> points = new Dictionary<KVector, ColorPoint>();
+            foreach (Point at in Enumerable.Range(330, 16).SelectMany(x => Enumerable.Range(240, 20).Select(y => new Point(x, y))).Concat(new[] { new Point(199, 149) }))
+            {
+                ColorPoint point = new ColorPoint(640, 480, 100);
+                point.setColor(255, 255, 0, 1);
+                point.setPosition(at.X, at.Y, 0);
+                points[new KVector(at.X, at.Y, 0)] = point;
+            }
+            return points;
+        }
+    }
+
     [Fact]
     public void swingWithAHeldThrowsInTheBarsColourAndRumbles()
     {

@@ -175,8 +175,8 @@ namespace Wii_splash
                     break;
                 case Keys.F2:
                     this.renderInWireFrame = !this.renderInWireFrame;
-                    // Fill mode is device state, so it lasts until toggled again; a device reset
-                    // runs OnResetDevice, which does not set it back.
+                    // Fill mode is device state, so it lasts until toggled again; after a device
+                    // reset OnResetDevice sets it again.
                     if (this.renderInWireFrame)
                         d3dDevice.RenderState.FillMode = FillMode.WireFrame;
                     else
@@ -256,6 +256,7 @@ namespace Wii_splash
             device.RenderState.Lighting = false;
             device.RenderState.CullMode = Cull.None;
             device.RenderState.PointSize = 2.0f;
+            device.RenderState.FillMode = renderInWireFrame ? FillMode.WireFrame : FillMode.Solid;
 
 
             // Uses the d3dDevice field rather than the sender, so Init must assign the field

@@ -163,8 +163,7 @@ namespace Wii_splash
         }
 
         /// <summary>
-        /// Orders by y first, then x, then z, using the difference truncated to int; a difference
-        /// below 1, such as 0.4, truncates to 0 and reports equal even when Equals says otherwise.
+        /// Orders by y first, then x, then z, using the sign of the difference.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -179,15 +178,15 @@ namespace Wii_splash
                     KVector other = (KVector)obj - this;
                     if (other.y != 0)
                     {
-                        return (int)other.y;
+                        return Math.Sign(other.y);
                     }
                     else if (other.x != 0)
                     {
-                        return (int)other.x;
+                        return Math.Sign(other.x);
                     }
                     else
                     {
-                        return (int)other.z;
+                        return Math.Sign(other.z);
                     }
                 }
             }

@@ -70,7 +70,7 @@ namespace Wii_splash
                     if (renderBlocks[i, j].hasChanged())
                     {
                         updateEdge(i - 1, j - 1, ManageRenderArea.edgeposition.upleft);
-                        updateEdge(i - 1, j, ManageRenderArea.edgeposition.up);
+                        updateEdge(i, j - 1, ManageRenderArea.edgeposition.up);
                         updateEdge(i + 1, j - 1, ManageRenderArea.edgeposition.upright);
                         updateEdge(i - 1, j, ManageRenderArea.edgeposition.midleft);
                         updateEdge(i + 1, j, ManageRenderArea.edgeposition.midright);
@@ -140,7 +140,7 @@ namespace Wii_splash
                         }
                         break;
                     case ManageRenderArea.edgeposition.bottomright:
-                        renderBlocks[i, j].addEdge(renderBlocks[i - 1, j - 1].getColorpoint(new KVector(i * field_height - 1, i * field_width - 1, 0)));
+                        renderBlocks[i, j].addEdge(renderBlocks[i - 1, j - 1].getColorpoint(new KVector(i * field_width - 1, j * field_height - 1, 0)));
                         break;
                     default:
                         break;

@@ -261,8 +261,9 @@ namespace Wii_splash
             // spikes.
             int numSpikes = Rand.Next(NUM_SPIKES_MIN, NUM_SPIKES_MAX);
 
-            // With no X speed, the direction stays at π.
-            double dir_angle = Math.PI;
+            // With no X speed, the direction is π downwards and 0 upwards, the limits of the
+            // formula below.
+            double dir_angle = m_speed.y < 0 ? 0 : Math.PI;
             if (m_speed.x != 0)
             {
                 // Atan folds X < 0 onto the same range, so π is added to restore the direction's
@@ -292,9 +293,8 @@ namespace Wii_splash
                 {
                     ColorPoint colorPoint = new ColorPoint(maxValueX, maxValueY, maxValueZ);
 
-                    // k is taken from the absolute coordinates of p, not its offset from the
-                    // centre.
-                    float squaredModulo = new KVector((float)p.X, (float)p.Y, 0).SquaredModulo();
+                    // k is taken from the offset of p from the centre.
+                    float squaredModulo = new KVector((float)p.X - m_pos.x, (float)p.Y - m_pos.y, 0).SquaredModulo();
                     float modulo = (float)Math.Sqrt(squaredModulo);
                     float k = -1 * (modulo - GetRadius());
 

@@ -124,17 +124,16 @@ namespace Wii_splash
                     // divide keeps the fraction.
                     blobs[i].m_pos.x += Rand.Next(0, 100) * blobs[i].m_speed.x / 100;
                     int rn = Rand.Next(0, 100);
-                    // The second test overrides the first, so any roll of 66 or less ends at 0 and
-                    // only rolls above 66 give +1; the -1 branch never takes effect.
+                    // Rolls of 33 or less give -1, up to 66 give 0 and above 66 give +1.
                     if (rn <= 33) swayerZ = -1;
-                    if (rn <= 66) swayerZ = 0;
+                    else if (rn <= 66) swayerZ = 0;
                     blobs[i].m_pos.x += blobs[i].m_speed.z * swayerZ;
 
                     blobs[i].m_pos.y += Rand.Next(0, 100) * blobs[i].m_speed.y / 100;
                     swayerZ = 1;
                     rn = Rand.Next(0, 100);
                     if (rn <= 33) swayerZ = -1;
-                    if (rn <= 66) swayerZ = 0;
+                    else if (rn <= 66) swayerZ = 0;
                     blobs[i].m_pos.y += blobs[i].m_speed.z * swayerZ;
 
                     // Rebuilds the points at the new position and marks the blob final, so each

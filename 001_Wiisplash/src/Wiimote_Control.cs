@@ -26,17 +26,17 @@ namespace Wii_splash
             wm = new Wiimote();
             RandomClass = new Random();
             wm.OnWiimoteChanged += new WiimoteChangedEventHandler(wm_OnWiimoteChanged);
-            // A failed connect is shown in a read-only box and construction carries on.
+            // A failed connect is shown in a message box, and the program goes on without the
+            // controller: the mouse still throws splashes.
             try
             {
                 wm.Connect();
             }
             catch (Exception e)
             {
-                TextBox box = new TextBox();
-                box.Text = e.Message;
-                box.ReadOnly = true;
-                box.Show();
+                MessageBox.Show(e.Message);
+                wm = null;
+                return;
             }
             // The true argument asks for continuous reports, so accelerometer values keep arriving
             // while no buttons change.
@@ -144,10 +144,12 @@ namespace Wii_splash
         }
 
         /// <summary>
-        /// Blocks the calling thread for 250 ms.
+        /// Blocks the calling thread for 250 ms when a controller is connected.
         /// </summary>
         public void startRumble()
         {
+            if (wm == null)
+                return;
             wm.SetRumble(true);
             System.Threading.Thread.Sleep(250);
             stopRumble();

@@ -74,9 +74,11 @@ namespace Silverbolt
 
         private void addGestureExample_Click(object sender, EventArgs e)
         {
+            // With no class selected there is nothing to add an example to.
+            if (gestureClassList.SelectedIndex < 0)
+                return;
             gestureExampleList.Items.Clear();
-            // Blocks until a full gesture has been recorded. SelectedIndex is -1 when no class is
-            // selected, and this indexing then throws.
+            // Blocks until a full gesture has been recorded.
             gestureClasses[gestureClassList.SelectedIndex].addTrainingExample(gestureRecorder.getGesture());
             gestureExampleList.Items.AddRange(gestureClasses[gestureClassList.SelectedIndex].getTrainingExamples().ToArray());
             MessageBox.Show(gestureClasses[gestureClassList.SelectedIndex].getName() + " now has " + gestureClasses[gestureClassList.SelectedIndex].getTrainingExamples().Count + " training examples.");

@@ -28,7 +28,7 @@ namespace Silverbolt
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return name.GetHashCode();
         }
 
         /// <summary>

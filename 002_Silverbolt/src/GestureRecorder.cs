@@ -22,6 +22,11 @@ namespace Silverbolt
 
         public GestureRecorder()
         {
+            timer = new Timer();
+            timer.Elapsed += new ElapsedEventHandler(pollWiimoteAccelerometers);
+            timer.Interval = 100;
+            wm.OnWiimoteChanged += new WiimoteChangedEventHandler(wm_OnWiimoteChanged);
+            wm.OnWiimoteExtensionChanged += new WiimoteExtensionChanged(wm_OnWiimoteExtensionChanged);
         }
 
         public Gesture getGesture()
@@ -33,12 +38,10 @@ namespace Silverbolt
 
         private void recordGesture()
         {
-            timer = new Timer();
-            timer.Elapsed += new ElapsedEventHandler(pollWiimoteAccelerometers);
-            timer.Interval = 100;
-            // Handlers are added on every recording, so repeated calls attach them more than once.
-            wm.OnWiimoteChanged += new WiimoteChangedEventHandler(wm_OnWiimoteChanged);
-            wm.OnWiimoteExtensionChanged += new WiimoteExtensionChanged(wm_OnWiimoteExtensionChanged);
+            // Each recording gets fresh lists, since the previous gesture keeps the old ones.
+            xAccelerometerReadings = new ArrayList();
+            yAccelerometerReadings = new ArrayList();
+            zAccelerometerReadings = new ArrayList();
             wm.Connect();
             wm.SetReportType(Wiimote.InputReport.IRAccel, true);
             waitForEvents = true;
@@ -85,9 +88,7 @@ namespace Silverbolt
                     startRecord = false;
                     duration = endTime - startTime;
                     Console.WriteLine("Time taken: " + duration.TotalMilliseconds + "ms");
-                    // The Gesture keeps references to these same lists. Readings are never cleared
-                    // here, so later samples are appended to the lists an earlier gesture already
-                    // holds.
+                    // The Gesture keeps references to these lists; the next recording makes new ones.
                     inputGesture = new Gesture(xAccelerometerReadings, yAccelerometerReadings, zAccelerometerReadings, (int) duration.TotalMilliseconds);
                     for (int i = 0; i < xAccelerometerReadings.Count; i++)
                     {

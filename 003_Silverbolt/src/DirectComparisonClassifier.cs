@@ -40,9 +40,10 @@ namespace Silverbolt
                 for (int i = 0; i < inFeatures.Length; i++)
                 {
                     // The score sums relative differences from the class mean, and lower is
-                    // better. Example: a mean of 200 and an input of 150 add 0.25. A zero mean
-                    // gives Infinity or NaN.
-                    score += Math.Abs((presentFeatures[i] - inFeatures[i])/presentFeatures[i]);
+                    // better. Example: a mean of 200 and an input of 150 add 0.25. Equal values add
+                    // nothing, so a zero mean gives Infinity only for a nonzero input.
+                    if (presentFeatures[i] != inFeatures[i])
+                        score += Math.Abs((presentFeatures[i] - inFeatures[i])/presentFeatures[i]);
                 }
 
                 comparisonScores[cnt] = score;

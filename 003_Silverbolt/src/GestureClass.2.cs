@@ -75,10 +75,10 @@ namespace Silverbolt
         /// override this method so that comparisons between objects will use the re-
         /// defined way of doing comparisons by default.
         /// </summary>
-        /// <returns>Base GetHashCode</returns>
+        /// <returns>The hash of the name</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return name.GetHashCode();
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Silverbolt
 
         public override int GetHashCode()
         {
-           return base.GetHashCode();
+           return name.GetHashCode();
         }
 
         public String getName()

@@ -30,6 +30,10 @@ namespace Silverbolt
         /// </summary>
         public GestureRecorder()
         {
+            // These handlers run when the Wiimote reports a change, separately from the polling
+            // loop in recordGesture, which is how the loop learns B was released.
+            wm.OnWiimoteChanged += new WiimoteChangedEventHandler(wm_OnWiimoteChanged);                 // Wiimote event handler
+            wm.OnWiimoteExtensionChanged += new WiimoteExtensionChanged(wm_OnWiimoteExtensionChanged);  // Extension event handler
         }
 
         /// <summary>
@@ -48,12 +52,15 @@ namespace Silverbolt
             // This blocks the calling thread until B is pressed and then released, so getGesture
             // does not return before a full recording ends.
             recordGesture();
+            // A press of B too short to be sampled is no gesture; the next press is recorded.
+            while (xAccelerometerReadings.Count == 0)
+                recordGesture();
 
             // Duration is the whole milliseconds between pressing and releasing B; a 1.25 second
             // press gives 1250.
             inputGesture = new Gesture(xAccelerometerReadings, yAccelerometerReadings, zAccelerometerReadings, (int)duration.TotalMilliseconds);
-            // The Wiimote is disconnected after each gesture, while its handlers stay attached and
-            // recordGesture adds them again on the next call.
+            // The Wiimote is disconnected after each gesture, and its handlers stay attached for the
+            // next call.
             wm.Disconnect();
 
             return inputGesture;
@@ -66,11 +73,6 @@ namespace Silverbolt
         /// </summary>
         private void recordGesture()
         {
-            // These handlers run when the Wiimote reports a change, separately from the polling
-            // loop below, which is how the loop learns B was released.
-            wm.OnWiimoteChanged += new WiimoteChangedEventHandler(wm_OnWiimoteChanged);                 // Wiimote event handler
-            wm.OnWiimoteExtensionChanged += new WiimoteExtensionChanged(wm_OnWiimoteExtensionChanged);  // Extension event handler
-
             wm.Connect();
             // The report type is set after Connect, so the device is connected before
             // accelerometer reports are requested.
@@ -130,12 +132,12 @@ namespace Silverbolt
             }
             else if (!ws.ButtonState.B && startRecord)   // When user releases B the recording stops
             {
-                // Clearing this ends the while loop in recordGesture after its current sleep.
-                waitForEvents = false;
                 endTime = DateTime.Now;
                 startRecord = false;
                 // The duration is taken from the first report with B down to the first with it up.
                 duration = endTime.Subtract(startTime);
+                // Clearing this ends the while loop in recordGesture after its current sleep.
+                waitForEvents = false;
             }
 
             if (ws.ButtonState.Home)

@@ -21,6 +21,11 @@ namespace Silverbolt
 
         public GestureRecorder()
         {
+            // subscribe to the changed event. this fires whenever the Wiimote state changes (i.e. new button/sensor data)
+            wm.OnWiimoteChanged += new WiimoteChangedEventHandler(wm_OnWiimoteChanged);
+            // subscribe to the extension changed event.
+            // this happens when you plug in or remove extensions on the expansion port (i.e. Nunchuk)
+            wm.OnWiimoteExtensionChanged += new WiimoteExtensionChanged(wm_OnWiimoteExtensionChanged);
         }
 
         //This is called to intialize recording and collecting a gesture.
@@ -32,6 +37,9 @@ namespace Silverbolt
             yAccelerometerReadings = new ArrayList();
             zAccelerometerReadings = new ArrayList();
             recordGesture();
+            // A press of B too short to be sampled is no gesture; the next press is recorded.
+            while (xAccelerometerReadings.Count == 0)
+                recordGesture();
             inputGesture = new Gesture(xAccelerometerReadings, yAccelerometerReadings, zAccelerometerReadings, (int) duration.TotalMilliseconds);
             // The controller is disconnected after every gesture, and recordGesture connects again
             // on the next call.
@@ -43,12 +51,6 @@ namespace Silverbolt
         press of a button, and ended when the button is released.*/
         private void recordGesture()
         {
-            // subscribe to the changed event. this fires whenever the Wiimote state changes (i.e. new button/sensor data)
-            wm.OnWiimoteChanged += new WiimoteChangedEventHandler(wm_OnWiimoteChanged);
-            // subscribe to the extension changed event.
-            // this happens when you plug in or remove extensions on the expansion port (i.e. Nunchuk)
-            wm.OnWiimoteExtensionChanged += new WiimoteExtensionChanged(wm_OnWiimoteExtensionChanged);
-
             wm.Connect();
             // The true flag requests continuous reports, so accelerometer state keeps updating
             // while the controller is still.
@@ -97,10 +99,10 @@ namespace Silverbolt
             }
             else if (!ws.ButtonState.B && startRecord)
             {
-                waitForEvents = false;
                 endTime = DateTime.Now;
                 startRecord = false;
                 duration = endTime - startTime;
+                waitForEvents = false;
             }
         }
 

@@ -184,6 +184,7 @@ namespace Silverbolt
 
                 calculateWeights(compareGestureClass);
                 weights = compareGestureClass.getWeights();
+                wc0 = compareGestureClass.getWc0();
 
             }
 

@@ -187,6 +187,7 @@ namespace Silverbolt
                 // Weights are filled in on first use from the current inverse covariance.
                 calculateWeights(compareGestureClass);
                 weights = compareGestureClass.getWeights();
+                vc = compareGestureClass.getWc0();
             }
 
             for (int i = 0; i < weights.Length; i++)
@@ -243,7 +244,7 @@ namespace Silverbolt
                         // Subtract it from other rows, thus null the column value
                         for (int i = 0; i < size; i++)
                         {
-                            if (i != column)
+                            if (i != row)
                             {
                                 float multiplier = -matrix[i, column] / coeff;
                                 for (int j = 0; j < size; j++)

@@ -56,10 +56,11 @@ namespace Silverbolt
                 // RubineClassifier derives its inverse covariance from the classes at this point,
                 // so examples trained while recognising are not used until recognition restarts.
                 gestureClassifier.setGestureClasses(gestureClasses);
-                // A Thread can only be started once, and calling Start on a finished thread throws
-                // ThreadStateException. That is why the loop leaves a fresh thread behind when it
-                // exits.
-                recogniseLoopThread.Start();
+                // A Thread can only be started once, so the loop leaves a fresh thread behind when
+                // it exits. A loop stopped while still waiting for a gesture sees the flag set again
+                // and carries on.
+                if (!recogniseLoopThread.IsAlive)
+                    recogniseLoopThread.Start();
             }
             else
             {
