@@ -175,7 +175,6 @@ namespace Silverbolt
         private float calculateVc(Gesture inputGesture,
             GestureClass compareGestureClass)
         {
-            float wc0 = compareGestureClass.getWc0();
             float[] weights = compareGestureClass.getWeights();
 
             // Weights are computed on first use only. After that, the class keeps them even if its
@@ -184,9 +183,9 @@ namespace Silverbolt
 
                 calculateWeights(compareGestureClass);
                 weights = compareGestureClass.getWeights();
-                wc0 = compareGestureClass.getWc0();
 
             }
+            float wc0 = compareGestureClass.getWc0();
 
 
 

@@ -180,15 +180,14 @@ namespace Silverbolt
         {
             float vc;
 
-            vc = compareGestureClass.getWc0();
             float[] weights = compareGestureClass.getWeights();
             if (weights == null)
             {
                 // Weights are filled in on first use from the current inverse covariance.
                 calculateWeights(compareGestureClass);
                 weights = compareGestureClass.getWeights();
-                vc = compareGestureClass.getWc0();
             }
+            vc = compareGestureClass.getWc0();
 
             for (int i = 0; i < weights.Length; i++)
             {
